@@ -1,10 +1,19 @@
 using UnityEngine;
 using EZ_Pooling;
 
+public enum HeroType
+{
+	Normal,
+	Rich,
+	Sausage,
+	Magician,
+	KingKong
+}
+
 public enum isMultiple
 {
-	NO,
-	Yes
+	normal,
+	multiple
 }
 public class BodyStats : MonoBehaviour {
 	public HingeJoint2D[] hinges;

@@ -3,6 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum TextType
+{
+    sexyflip,
+    bonus
+}
+
 public class FeverText : MonoBehaviour {
     public TextType textType;
     Text myText;

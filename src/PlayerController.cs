@@ -4,6 +4,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 
+public enum IsThisTestMode
+{
+    normal,
+    testMode
+}
+
+public enum NeedRotaion
+{
+    RotLeft,
+    RotRight,
+    Wating
+}
+
 public class PlayerController : MonoBehaviour
 {
     public IsThisTestMode TestModeOn;

@@ -1,0 +1,44 @@
+// Stand-in for the Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs): plain
+// values over PlayerPrefs; nothing is encrypted.
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    public static class ObscuredPrefs
+    {
+        public static void SetInt(string key, int value)
+        {
+            PlayerPrefs.SetInt(key, value);
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return PlayerPrefs.GetInt(key, defaultValue);
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            PlayerPrefs.SetFloat(key, value);
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return PlayerPrefs.GetFloat(key, defaultValue);
+        }
+
+        public static void SetBool(string key, bool value)
+        {
+            PlayerPrefs.SetInt(key, value ? 1 : 0);
+        }
+
+        public static bool GetBool(string key, bool defaultValue = false)
+        {
+            return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+        }
+
+        public static void Save()
+        {
+            PlayerPrefs.Save();
+        }
+    }
+}
