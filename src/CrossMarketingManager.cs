@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class CrossMarketingManager : MonoBehaviour
 {
-    private const string GetDataURL = "http://203.0.113.10/get_url";
+    public string GetDataURL = "http://203.0.113.10/get_url";
     private const string key = "game_id";
     private const int value = 14;
     public RawImage img;

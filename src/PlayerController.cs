@@ -608,10 +608,14 @@ public class PlayerController : MonoBehaviour
 
     public void OnPlayerStart()
     {
-        // Full reset first; the countdown starts only if one is not already running.
+        // Full reset first; the countdown starts only if one is not already running. A control
+        // loop left from a round that ended is stopped, so that only one loop runs.
         Init(true);
         if (StartGameIsOn == false)
+        {
+            StopCoroutine("StartGame");
             StartCoroutine("StartGame");
+        }
     }
 
     public void OnPlayerRespawn()

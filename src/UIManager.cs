@@ -359,6 +359,19 @@ public class UIManager : MonoBehaviour {
         StartCoroutine(checkStamp(maxRot, Rotation, isSuccess, isSexyFlip));
     }
 
+    public void TapToStartGame()
+    {
+        TapToStart.StopThis();
+        GameManager.StartGame();
+    }
+
+    public void GoGacha()
+    {
+        SoundManager.Instance.SFX_UI_Button();
+        loadingPanel.gameObject.SetActive(true);
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Gacha");
+    }
+
     public void ShowChrSelection(bool tru)
     {
         SoundManager.Instance.SFX_UI_Button();

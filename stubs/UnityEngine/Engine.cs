@@ -21,7 +21,7 @@ namespace UnityEngine
         static bool loading;
         static int frame, fixedSteps;
 
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
         public static string ActiveScene { get; private set; }
         // Exceptions thrown inside the game's messages and coroutines, logged as the engine logs them.
         public static readonly List<Exception> Exceptions = new List<Exception>();

@@ -32,6 +32,10 @@ namespace UnityEngine
             else if (o is Component c && !c.destroyed) { c.SetActiveState(false); c.destroyed = true; c.gameObject.components.Remove(c); }
         }
 
+        // The live components of a type on active objects, in creation order.
+        public static T[] FindObjectsOfType<T>() where T : Component =>
+            Engine.objects.Where(g => g.alive && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToArray();
+
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;

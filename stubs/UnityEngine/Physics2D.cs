@@ -40,7 +40,8 @@ namespace UnityEngine
 
         internal void Step(float dt, List<BoxCollider2D> solids)
         {
-            if (sleeping) return;
+            // A body held by a hinge moves with the body it is connected to.
+            if (sleeping || gameObject.GetComponent<HingeJoint2D>() is { } hinge && hinge.enabled && hinge.connectedBody != null) return;
             v = v + new Vector2(0, Physics2D.gravity * gravityScale * dt);
             Transform t = transform;
             t.position = t.position + (Vector3)(v * dt);
