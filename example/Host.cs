@@ -98,7 +98,7 @@ public class Host
         }
     }
 
-    // What changed on the screen since the last look: panels shown or hidden, texts, prompts.
+    // What changed on the screen since the last look: panels shown or hidden, texts, pictures, prompts.
     public string Screen()
     {
         var shown = new HashSet<string>(UnityEngine.Object.FindObjectsOfType<Transform>()
@@ -113,6 +113,12 @@ public class Host
             if (texts.TryGetValue(t.gameObject.name, out string old) && old == value) continue;
             texts[t.gameObject.name] = value;
             sb.AppendLine($"  {t.gameObject.name}: {value}");
+        }
+        foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.sprite != null))
+        {
+            if (texts.TryGetValue(image.gameObject.name, out string old) && old == image.sprite.name) continue;
+            texts[image.gameObject.name] = image.sprite.name;
+            sb.AppendLine($"  {image.gameObject.name}: [{image.sprite.name}]");
         }
         string now = string.Join(" ", MissionManager.currentMission.Select(m => m == 0 ? "LEFT" : "RIGHT"));
         if (now != prompts) sb.AppendLine("  Prompts: " + (now == "" ? "none" : now));

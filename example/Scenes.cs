@@ -432,16 +432,26 @@ public static class Scenes
     static GameObject Go(string name, Transform parent = null)
     {
         var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent);
+        Place(go, parent);
         return go;
     }
 
     static GameObject Ui(string name, Transform parent, bool active = true)
     {
         var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent);
+        Place(go, parent);
         go.SetActive(active);
         return go;
+    }
+
+    // A new child sits at its parent's origin, at its parent's scale.
+    static void Place(GameObject go, Transform parent)
+    {
+        if (parent == null) return;
+        go.transform.SetParent(parent);
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localRotation = Quaternion.identity;
+        go.transform.localScale = Vector3.one;
     }
 
     static Text Label(string name, Transform parent, bool active = true) => Ui(name, parent, active).AddComponent<Text>();
