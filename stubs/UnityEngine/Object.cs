@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        public virtual string name { get; set; }
         internal bool destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -115,7 +115,6 @@ namespace UnityEngine
         internal Component Add(Component c)
         {
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             return c;
         }
@@ -181,6 +180,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         internal bool awoken;
