@@ -36,7 +36,7 @@ public static class Scenes
         GameObject sound = Go("SoundManager");
         sound.AddComponent<AudioSource>();
         GameObject bgm = Go("BGM", sound.transform);
-        bgm.AddComponent<AudioSource>().clip = new AudioClip("bgm");
+        bgm.AddComponent<AudioSource>();
         SoundManager manager = sound.AddComponent<SoundManager>();
         manager.bgmParent = bgm.transform;
         foreach (var field in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))

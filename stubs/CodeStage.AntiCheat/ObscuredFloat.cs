@@ -25,10 +25,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         {
             return value.ToString(format);
         }
-
-        public override string ToString()
-        {
-            return value.ToString();
-        }
     }
 }

@@ -17,7 +17,6 @@ public class CrossPromotionServer
     HttpListener listener;
     string baseUrl;
 
-    public string BaseUrl { get { return baseUrl; } }
     public string Url { get { return baseUrl + "/get_url"; } }
 
     public void Start()
@@ -110,8 +109,6 @@ public class CrossPromotionServer
             });
             Send(response, 200, "application/json", Encoding.UTF8.GetBytes(json));
         }
-        else if (path == "/get_url")
-            Send(response, 405, "text/plain", Encoding.UTF8.GetBytes("POST only"));
         else if (path == "/img.png" && request.HttpMethod == "GET")
             Send(response, 200, "image/png", blankImage);
         else

@@ -59,7 +59,6 @@ namespace UnityEngine
         {
             frame++;
             if (pendingLoad is { } load) { pendingLoad = null; Load(load.name, load.operation); }
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour m in pendingStart.ToList())
@@ -201,7 +200,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }

@@ -42,18 +42,15 @@ namespace UnityEngine
             go.transform.root.gameObject.kept = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, (Vector3?)position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
-
-        static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject copy = source.CopyTree(null, map);
             copy.name = source.name + "(Clone)";
             foreach (var pair in map) if (pair.Key is Component c && c is not Transform) CopyFields(c, (Component)pair.Value, map);
-            if (position.HasValue) { copy.transform.position = position.Value; copy.transform.rotation = rotation.Value; }
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             copy.Wake();
             return (T)map[original];
         }
@@ -103,7 +100,6 @@ namespace UnityEngine
         internal bool alive => !destroyed && !prefab;
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-        public T GetComponentInChildren<T>() => transform.Tree().Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null);
 
         public T AddComponent<T>() where T : Component, new()
         {

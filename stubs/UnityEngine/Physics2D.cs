@@ -18,8 +18,6 @@ namespace UnityEngine
         }
         public float angularVelocity;
         public float gravityScale = 1;
-        public float mass = 1;
-        public float inertia = 1;
         Vector2 v;
         bool sleeping;
 
@@ -28,14 +26,14 @@ namespace UnityEngine
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (force != Vector2.zero) sleeping = false;
-            v = v + force * ((mode == ForceMode2D.Impulse ? 1 : Time.deltaTime) / mass);
+            v = v + force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
         }
 
-        // Torque turns into degrees per second, as angularVelocity is measured.
+        // Torque turns into degrees per second, as angularVelocity is measured (a unit inertia).
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
             if (torque != 0) sleeping = false;
-            angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime) / inertia;
+            angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
         }
 
         internal void Step(float dt, List<BoxCollider2D> solids)
@@ -60,7 +58,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Rect
+    internal struct Rect
     {
         public float xMin, yMin, xMax, yMax;
     }
@@ -68,7 +66,6 @@ namespace UnityEngine
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
         public bool isTrigger;
 
         public Rigidbody2D attachedRigidbody
@@ -85,7 +82,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 c = transform.position + (Vector3)offset, s = transform.lossyScale;
+                Vector3 c = transform.position, s = transform.lossyScale;
                 float hx = Math.Abs(size.x * s.x) / 2, hy = Math.Abs(size.y * s.y) / 2;
                 return new Rect { xMin = c.x - hx, xMax = c.x + hx, yMin = c.y - hy, yMax = c.y + hy };
             }
@@ -101,7 +98,6 @@ namespace UnityEngine
     {
         public BoxCollider2D collider;
         public float distance;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public struct LayerMask
@@ -123,7 +119,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static float gravity = -9.81f;
+        internal const float gravity = -9.81f;
 
         static IEnumerable<BoxCollider2D> Colliders(int mask) =>
             Engine.objects.Where(g => g.alive && g.activeInHierarchy && (mask & 1 << g.layer) != 0)

@@ -44,13 +44,11 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public byte[] data;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-        // Keeps the bytes and reads the size from a PNG header.
+        // Reads the size from a PNG header.
         public bool LoadImage(byte[] bytes)
         {
-            data = bytes;
             if (bytes.Length < 24 || bytes[1] != 'P' || bytes[2] != 'N' || bytes[3] != 'G') return false;
             width = bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19];
             height = bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23];
@@ -121,7 +119,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool isPlaying { get; private set; }
         public readonly List<AudioClip> shots = new List<AudioClip>();
         public void Play() => isPlaying = true;

@@ -56,8 +56,6 @@ namespace UnityEngine
             });
         }
 
-        public bool isDone { get { return done; } }
-
         public override bool keepWaiting { get { return !done; } }
 
         public string text { get { return done ? resultText ?? "" : ""; } }
