@@ -60,6 +60,9 @@ public class JobTests
         Assert.Equal(1, GameManager.CurrentADSCount);
         Assert.Equal((long)GameManager.CurrentBestPoint, PlayGamesPlatform.Scores.Single().score);
         Assert.True(Game.Shown("RespawnPanel"));
+        Assert.Contains(SoundManager.Instance.DeadPanelOnClip, SoundManager.Instance.GetComponent<AudioSource>().shots);
+        Transform body = game.Player.currentBody.transform;
+        Assert.Equal(LayerMask.NameToLayer("DeadBody"), body.GetChild(body.childCount - 1).gameObject.layer);
     }
 
     [Fact]

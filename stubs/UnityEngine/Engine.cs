@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToList())
                 foreach (Component c in go.components.ToList())
-                    if (c is MonoBehaviour m && go.alive && !m.destroyed) Send(m, message, args);
+                    if (c is MonoBehaviour m && m.isActiveAndEnabled && go.alive) Send(m, message, args);
         }
 
         // Leaves nothing of the game behind: every object is destroyed, kept ones too.
