@@ -66,6 +66,20 @@ public class JobTests
     }
 
     [Fact]
+    public void Retry_from_the_dead_screen_plays_a_new_round()
+    {
+        using var game = new Game();
+        game.StartRound();
+        game.Land();
+        game.Click("Retry");
+        for (int i = 0; i < 200 && !GameManager.gameStarted; i++) game.Host.Frames(1);
+        game.Spin(() => game.Player.ClearingMission);
+        game.Land();
+        Assert.True(GameManager.gameStarted);
+        Assert.True(PlayerController.CurrentUpPow > game.Player.StartUpPow);
+    }
+
+    [Fact]
     public void Respawn_after_a_video_brings_the_hero_back_with_its_power()
     {
         using var game = new Game();
