@@ -181,8 +181,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         internal bool awoken;
 
-        internal virtual bool Enabled => true;
-
         // Called when the component's object enters or leaves the active hierarchy.
         internal virtual void SetActiveState(bool nowActive) { }
     }
@@ -190,7 +188,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         bool isEnabled = true;
-        internal override bool Enabled => isEnabled;
         public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy && !destroyed;
 
         public bool enabled
