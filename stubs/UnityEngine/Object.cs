@@ -26,11 +26,8 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static void Destroy(Object o)
-        {
-            if (o is GameObject go) go.DestroyTree();
-            else if (o is Component c && !c.destroyed) { c.SetActiveState(false); c.destroyed = true; c.gameObject.components.Remove(c); }
-        }
+        // The game destroys whole objects only.
+        public static void Destroy(Object o) => ((GameObject)o).DestroyTree();
 
         // The live components of a type on active objects, in creation order.
         public static T[] FindObjectsOfType<T>() where T : Component =>
