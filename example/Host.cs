@@ -13,7 +13,7 @@ public class Host
     public const float FrameTime = 1f / 60;
     readonly Dictionary<string, string> texts = new Dictionary<string, string>();
     HashSet<string> panels = new HashSet<string>();
-    string prompts = "";
+    string prompts = "", hero = "";
 
     // Starts the game as the engine does: the Loading scene, then frames until the Game scene is up.
     public void Launch()
@@ -37,10 +37,11 @@ public class Host
         }
     }
 
-    // A tap on a button: it answers only while it is shown and enabled.
+    // A tap on a button: it answers only while it is shown and enabled, and no panel above it is slid out.
     public bool Click(string name)
     {
         Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name);
+        for (Transform t = button?.transform; t != null; t = t.parent) if (!Shown(t.gameObject)) button = null;
         bool answered = button != null && button.Click();
         Frames(1);
         return answered;
@@ -98,7 +99,7 @@ public class Host
         }
     }
 
-    // What changed on the screen since the last look: panels shown or hidden, texts, pictures, prompts.
+    // What changed on the screen since the last look: panels shown or hidden, texts, pictures, prompts, the hero's tilt.
     public string Screen()
     {
         var shown = new HashSet<string>(UnityEngine.Object.FindObjectsOfType<Transform>()
@@ -123,6 +124,14 @@ public class Host
         string now = string.Join(" ", MissionManager.currentMission.Select(m => m == 0 ? "LEFT" : "RIGHT"));
         if (now != prompts) sb.AppendLine("  Prompts: " + (now == "" ? "none" : now));
         prompts = now;
+        PlayerController player = UnityEngine.Object.FindObjectsOfType<PlayerController>().FirstOrDefault();
+        if (player != null)
+        {
+            int z = Mathf.RoundToInt(player.transform.rotation.eulerAngles.z) % 360;
+            string tilt = z == 0 ? "upright" : z <= 180 ? z + " left" : (360 - z) + " right";
+            if (tilt != hero) sb.AppendLine("  Hero: " + tilt);
+            hero = tilt;
+        }
         return sb.ToString();
     }
 

@@ -1,7 +1,6 @@
 // Starts the game: the cross-promotion stand-in server on 127.0.0.1, the scenes, and one line of the
-// player's input at a time from standard input. --test-mode builds the player in test mode.
+// player's input at a time from standard input.
 using System;
-using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -11,7 +10,6 @@ public static class Program
         var server = new CrossPromotionServer();
         server.Start();
         Scenes.CrossPromotionUrl = server.Url;
-        Scenes.TestMode = args.Contains("--test-mode");
         var host = new Host { RealTime = true };
         host.Launch();
         Console.Write(host.Screen());

@@ -126,6 +126,7 @@ public static class Scenes
         Animator stampAnimator = stamp.gameObject.AddComponent<Animator>();
         stampAnimator.states["Stamp_Enable"] = new AnimationEvent[0];
         Text fever = Label("FeverText", g, false);
+        fever.text = "FEVER";
         Text sexyFlip = Label("SexyFlipText", g, false);
 
         AnimationPanel dead = Panel("DeadPanel", root, "Dead", false);
