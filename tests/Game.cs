@@ -64,7 +64,7 @@ public sealed class Game : IDisposable
     // upright (it runs on for about two frames' worth of turn after the release).
     public void Spin(Func<bool> goal)
     {
-        Input.mousePosition = new Vector3(PlayerController.needRotation == NeedRotaion.RotLeft ? 100 : 600, 600, 0);
+        Input.mousePosition = new Vector3(MissionManager.currentMission[0] == 0 ? 100 : 600, 600, 0);
         Input.mouseHeld = true;
         for (int i = 0; i < 150; i++)
         {

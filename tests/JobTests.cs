@@ -30,10 +30,9 @@ public class JobTests
         using var game = new Game();
         game.StartRound();
         Assert.Single(MissionManager.currentMission);
-        game.Spin(() => game.Player.ClearingMission);
-        Assert.Empty(MissionManager.currentMission);
-        game.Host.Frames(5);
         game.Spin(() => game.Player.bonusIndex > 0);
+        Assert.Empty(MissionManager.currentMission);
+        Assert.Contains("Flip Bonus", Game.Text("ComboText").text);
         int bonus = game.Player.bonusIndex;
         game.Land();
         Assert.True(GameManager.gameStarted);

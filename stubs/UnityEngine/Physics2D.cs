@@ -41,6 +41,7 @@ namespace UnityEngine
             // A body held by a hinge moves with the body it is connected to.
             if (sleeping || gameObject.GetComponent<HingeJoint2D>() is { } hinge && hinge.enabled && hinge.connectedBody != null) return;
             v = v + new Vector2(0, Physics2D.gravity * gravityScale * dt);
+            angularVelocity /= 1 + dt * 0.05f; // the engine's default angular drag
             Transform t = transform;
             t.position = t.position + (Vector3)(v * dt);
             t.rotation = Quaternion.Euler(0, 0, t.rotation.eulerAngles.z + angularVelocity * dt);
