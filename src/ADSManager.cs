@@ -10,7 +10,7 @@ public class ADSManager : MonoBehaviour {
     public GoogleAnalyticsV3 analytics;
     public static ADSManager Instance;
 
-    private bool created = false;
+    private static bool created = false;
     private InterstitialAd interstitial;
 
     bool respawnVideo;
@@ -37,7 +37,7 @@ public class ADSManager : MonoBehaviour {
         {
             Destroy(this.gameObject);
         }
-        Instance = GetComponent<ADSManager>();
+        if (Instance == null) Instance = GetComponent<ADSManager>();
     }
     // Use this for initialization
     void Start () {

@@ -37,7 +37,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     //Singleton
     public static IAPManager Instance = null;
-    bool created = false;
+    static bool created = false;
 
     //Awake
     void Awake()
@@ -51,7 +51,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
         {
             Destroy(this.gameObject);
         }
-        Instance = GetComponent<IAPManager>();
+        if (Instance == null) Instance = GetComponent<IAPManager>();
     }
 
     //Start Func

@@ -32,7 +32,7 @@ public class SocialPlatformManager : MonoBehaviour
     public const string GooglePlayLink = "https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME";
 
   
-    bool created = false;
+    static bool created = false;
     //get set
     public static SocialPlatformManager Instance { get; set; } // singleton
 
@@ -51,7 +51,7 @@ public class SocialPlatformManager : MonoBehaviour
         {
             Destroy(this.gameObject);
         }
-        Instance = GetComponent<SocialPlatformManager>();
+        if (Instance == null) Instance = GetComponent<SocialPlatformManager>();
     }
 
     // Use this for initialization

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
-    bool created = false;
+    static bool created = false;
     //get set
     public static SoundManager Instance { get; set; } // singleton
 
@@ -55,7 +55,7 @@ public class SoundManager : MonoBehaviour
         {
             Destroy(this.gameObject);
         }
-        Instance = GetComponent<SoundManager>();
+        if (Instance == null) Instance = GetComponent<SoundManager>();
 
         //compoent
         SFXSource = GetComponent<AudioSource>();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using UnityEngine;
@@ -32,6 +33,8 @@ public sealed class Game : IDisposable
         GameManager.gameStarted = GameManager.canRespawn = false;
         GameManager.ScorePoint = 0f;
         GameManager.CurrentBestPoint = 0;
+        foreach (Type manager in new[] { typeof(ADSManager), typeof(IAPManager), typeof(SocialPlatformManager), typeof(SoundManager) })
+            manager.GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         UnityEngine.Random.InitState(7);
         ownSave = savePath == null;
         SavePath = savePath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");

@@ -22,6 +22,13 @@ public class JobTests
         Assert.True(Game.Shown("MainPanel"));
         Assert.Equal("500", Game.Text("CoinText").text);
         Assert.NotNull(ADSManager.Instance);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+        game.Host.Frames(10);
+        Assert.Single(Object.FindObjectsOfType<ADSManager>());
+        Assert.Single(Object.FindObjectsOfType<IAPManager>());
+        Assert.Single(Object.FindObjectsOfType<SocialPlatformManager>());
+        Assert.Single(Object.FindObjectsOfType<SoundManager>());
+        Assert.True(SoundManager.Instance);
     }
 
     [Fact]
