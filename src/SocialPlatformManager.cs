@@ -85,27 +85,27 @@ public class SocialPlatformManager : MonoBehaviour
     {
         //업적 체크
         int count = CountCallBack();
-        if (count>=2 && count<3)
+        if (count>=2)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQBw", 100d);
         }
-        else if (count>=3 && count<10)
+        if (count>=3)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQCA", 100d);
         }
 
-        else if (count>=10 && count<20)
+        if (count>=10)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQCQ", 100d);
 
         }
 
-        else if (count>=20 && count<30)
+        if (count>=20)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQCg", 100d);
         }
 
-        else if(count>=30)
+        if(count>=30)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQCw", 100d);
         }
@@ -128,27 +128,27 @@ public class SocialPlatformManager : MonoBehaviour
     {
         //업적 체크
         int count = Mathf.RoundToInt(GameManager.CurrentBestPoint);
-        if (count >= 100 && count < 200)
+        if (count >= 100)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQAg", 100d);
         }
-        else if (count >= 200 && count < 1000)
+        if (count >= 200)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQAw", 100d);
         }
 
-        else if (count >= 1000 && count < 10000)
+        if (count >= 1000)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQBA", 100d);
 
         }
 
-        else if (count >= 10000 && count < 100000)
+        if (count >= 10000)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQBQ", 100d);
         }
 
-        else if (count >= 100000)
+        if (count >= 100000)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQBg", 100d);
         }

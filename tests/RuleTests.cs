@@ -89,34 +89,38 @@ public class RuleTests
         Assert.DoesNotContain(Enumerable.Range(0, coins), i => flying.GetChild(i).gameObject.activeSelf);
     }
 
+    // Each band's achievement, lowest first; reaching a band grants every one below it too.
+    static readonly string[] CharacterAchievements = { "CgkIityt-dkHEAIQBw", "CgkIityt-dkHEAIQCA", "CgkIityt-dkHEAIQCQ", "CgkIityt-dkHEAIQCg", "CgkIityt-dkHEAIQCw" };
+    static readonly string[] ScoreAchievements = { "CgkIityt-dkHEAIQAg", "CgkIityt-dkHEAIQAw", "CgkIityt-dkHEAIQBA", "CgkIityt-dkHEAIQBQ", "CgkIityt-dkHEAIQBg" };
+
     [Theory]
-    [InlineData(1, null)]
-    [InlineData(2, "CgkIityt-dkHEAIQBw")]
-    [InlineData(9, "CgkIityt-dkHEAIQCA")]
-    [InlineData(10, "CgkIityt-dkHEAIQCQ")]
-    [InlineData(29, "CgkIityt-dkHEAIQCg")]
-    [InlineData(30, "CgkIityt-dkHEAIQCw")]
-    public void Character_achievements_follow_the_heroes_owned(int owned, string achievement)
+    [InlineData(1, 0)]
+    [InlineData(2, 1)]
+    [InlineData(9, 2)]
+    [InlineData(10, 3)]
+    [InlineData(29, 4)]
+    [InlineData(30, 5)]
+    public void Character_achievements_follow_the_heroes_owned(int owned, int bands)
     {
         using var game = new Game();
         for (int i = 0; i < 30; i++) GameManager.CharacterArray[i] = i < owned;
         SocialPlatformManager.Instance.CheckCharacterAchivement();
-        Assert.Equal(achievement, PlayGamesPlatform.Achievements.Keys.SingleOrDefault());
+        Assert.Equal(CharacterAchievements.Take(bands), PlayGamesPlatform.Achievements.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
     }
 
     [Theory]
-    [InlineData(99, null)]
-    [InlineData(100, "CgkIityt-dkHEAIQAg")]
-    [InlineData(999, "CgkIityt-dkHEAIQAw")]
-    [InlineData(1000, "CgkIityt-dkHEAIQBA")]
-    [InlineData(10000, "CgkIityt-dkHEAIQBQ")]
-    [InlineData(100000, "CgkIityt-dkHEAIQBg")]
-    public void Score_achievements_follow_the_best_of_the_round(float best, string achievement)
+    [InlineData(99, 0)]
+    [InlineData(100, 1)]
+    [InlineData(999, 2)]
+    [InlineData(1000, 3)]
+    [InlineData(10000, 4)]
+    [InlineData(100000, 5)]
+    public void Score_achievements_follow_the_best_of_the_round(float best, int bands)
     {
         using var game = new Game();
         GameManager.CurrentBestPoint = best;
         SocialPlatformManager.Instance.CheckScoreAchivement();
-        Assert.Equal(achievement, PlayGamesPlatform.Achievements.Keys.SingleOrDefault());
+        Assert.Equal(ScoreAchievements.Take(bands), PlayGamesPlatform.Achievements.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
     }
 
     [Theory]
