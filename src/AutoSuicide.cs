@@ -3,7 +3,11 @@ using System.Collections;
 
 public class AutoSuicide : MonoBehaviour {
     public float DeadTime;
-    IEnumerator Start()
+    void OnEnable()
+    {
+        StartCoroutine(DeadTimer());
+    }
+    IEnumerator DeadTimer()
     {
         yield return new WaitForSeconds(DeadTime);
         EZ_Pooling.EZ_PoolManager.Despawn(gameObject.transform);

@@ -49,6 +49,9 @@ public class JobTests
         Assert.NotEmpty(MissionManager.currentMission);
         Assert.StartsWith("HIGH ", Game.Text("HighText").text);
         Assert.Equal(GameManager.AllbestScorePoint, GameManager.CurrentBestPoint);
+        game.Spin(() => game.Player.bonusIndex > 0);
+        game.Host.Frames(61);
+        Assert.Empty(Object.FindObjectsOfType<AutoSuicide>());
     }
 
     [Fact]
