@@ -331,7 +331,7 @@ public static class Scenes
         Animator animator = machine.AddComponent<Animator>();
         animator.states["Gacha_Start"] = new[] { new AnimationEvent(0, "StartShaking"), new AnimationEvent(2.5f, "SetupGachas") };
         gc.gachaImg = Img("GachaImage", root);
-        gc.gachaButton = Btn("Draw", root, () => gc.StartGacha());
+        gc.gachaButton = Btn("Draw", gc.gachaImg.transform, () => gc.StartGacha());
         gc.gachaObjects = Enumerable.Range(0, 26).Select(i =>
         {
             GameObject prize = Go("Prize" + i);

@@ -71,6 +71,7 @@ public class GachaController : MonoBehaviour
     public void StartGacha()
     {
         GameManager.Gold = (GameManager.Gold - GameManager.gachaCost);
+        PlayingGacha = true;
         ani.Play("Gacha_Start");
         SoundManager.Instance.SFX_UI_Button();
         SoundManager.Instance.SFX_GACHA_Valve();

@@ -169,13 +169,14 @@ public class JobTests
     [Fact]
     public void The_gacha_charges_gold_unlocks_a_hero_and_goes_back()
     {
-        using var game = new Game(() => ObscuredPrefs.SetInt("Gold", 1500));
+        using var game = new Game(() => ObscuredPrefs.SetInt("Gold", 2500));
         game.Click("Gacha");
         game.Host.Frames(2);
         Assert.Equal("Gacha", Engine.ActiveScene);
         Assert.Contains("interstitial", game.Log);
         game.Click("Draw");
-        Assert.Equal(500, GameManager.Gold);
+        Assert.False(game.Host.Click("Draw"));
+        Assert.Equal(1500, GameManager.Gold);
         game.Host.Frames(160);
         int drawn = GameManager.ChrIndex;
         Assert.InRange(drawn, 1, 25);
@@ -187,7 +188,7 @@ public class JobTests
         game.Click("Back");
         game.Host.Frames(2);
         Assert.Equal("Game", Engine.ActiveScene);
-        Assert.Equal(500, ObscuredPrefs.GetInt("Gold"));
+        Assert.Equal(1500, ObscuredPrefs.GetInt("Gold"));
     }
 
     [Fact]
