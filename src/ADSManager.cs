@@ -173,7 +173,7 @@ public class ADSManager : MonoBehaviour {
         {
             RequestInterstitial();
             interstitial.Show();
-            Debug.Log("show admob interstitial success!!!!");
+            Debug.Log("admob interstitial was not loaded; a new one is requested");
         }
     }
 

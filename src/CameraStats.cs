@@ -100,7 +100,7 @@ public class CameraStats : MonoBehaviour
             }
             else
             {
-                cam.transform.position = Vector3.Lerp(new Vector3(cam.transform.position.x, cam.transform.position.y, -10), new Vector3(0, 3, -10), Time.time * 5);
+                cam.transform.position = Vector3.Lerp(new Vector3(cam.transform.position.x, cam.transform.position.y, -10), new Vector3(0, 3, -10), Time.deltaTime * 5);
             }
             yield return null;
         }

@@ -81,6 +81,7 @@ public class CrossMarketingManager : MonoBehaviour
         {
             Debug.Log("WWW Error: " + www.error);
         }
+        www.Dispose();
     }
 
     IEnumerator GetTexture(string link)

@@ -62,8 +62,8 @@ public class FeverText : MonoBehaviour {
         // 지속적 컬러효과 반복
         while (true)
         {
-            t2 += Time.time * 0.5f;
-            myText.color = Color.Lerp(myText.color, ranColor, Time.time);
+            t2 += Time.deltaTime * 0.5f;
+            myText.color = Color.Lerp(myText.color, ranColor, Time.deltaTime);
             if (t2 > 1f)
             {
                 ranColor = returnColor(true);
@@ -90,8 +90,8 @@ public class FeverText : MonoBehaviour {
         // 지속적 컬러효과 반복
         while (true)
         {
-            t2 += Time.time * 0.2f;
-            myText.color = Color.Lerp(myText.color, ranColor, Time.time);
+            t2 += Time.deltaTime * 0.2f;
+            myText.color = Color.Lerp(myText.color, ranColor, Time.deltaTime);
             if (t2 > 1f)
             {
                 ranColor = returnColor(false);

@@ -181,8 +181,8 @@ public class MissionManager : MonoBehaviour
             }
             else
             {
-                // Past the last threshold (299 * 9 + 24 = 2715) the count is 300.
-                if(myupPow > scorePerMissionCount[maxLevelCount - 1])
+                // From the last threshold (299 * 9 + 24 = 2715) on, the count is 300.
+                if(myupPow >= scorePerMissionCount[maxLevelCount - 1])
                 {
                       count = i + 1;
                      break;

@@ -526,11 +526,11 @@ public class PlayerController : MonoBehaviour
     void BonusReturn(int index)
     {
         bonusAddPow = index;
-        // Rich heroes get bonus times RichBonus in gold, while the shown fade text uses times 3.
+        // Rich heroes get bonus times RichBonus in gold, and the fade text shows the same amount.
         GameManager.Gold += currentBody.myType == HeroType.Rich ? index * RichBonus : index;
         if(currentBody.myType == HeroType.Rich)
         {
-            CoinFadeText.Instance.FadeCoin(index * 3);
+            CoinFadeText.Instance.FadeCoin(index * RichBonus);
         }
         else
         {
