@@ -67,7 +67,7 @@ public class CameraStats : MonoBehaviour
     {
         while (true)
         {
-            targetPosY = Vector2.Distance(Vector2.zero, (Vector2)playerObj.transform.position);
+            targetPosY = Vector2.Distance(Vector2.zero, playerObj.transform.position);
 
             SkyBoxMaterial.SetColor("_TopColor", new Color(TopDefaultColor.r, TopDefaultColor.g, TopDefaultColor.b, 255));
 

@@ -150,7 +150,7 @@ public class MissionManager : MonoBehaviour
         {
             // Each new image is placed one offset further back than the images already queued.
             Vector3 spawnPos = MissionImagedefaultPos + howMuchSetit * currentImage.Count;
-            Image tempImage = (GameObject.Instantiate(missionImage[currentMission[c]], Vector2.zero, Quaternion.identity) as Image);
+            Image tempImage = GameObject.Instantiate(missionImage[currentMission[c]], Vector2.zero, Quaternion.identity);
             tempImage.gameObject.transform.parent = parent;
             tempImage.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
             tempImage.color = changeColor;

@@ -348,7 +348,7 @@ public class PlayerController : MonoBehaviour
             if (GameManager.gameStarted)
             {
                 // Score is height times the height bonus; see UpBonus.
-                GameManager.ScorePoint = (ObscuredFloat)(transform.position.y * UpBonus(transform.position.y));
+                GameManager.ScorePoint = transform.position.y * UpBonus(transform.position.y);
 
                 // All boxes for the current step are cleared once missionIndex reaches countIndex.
                 if (missionIndex == countIndex)
@@ -724,7 +724,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        var temp = Instantiate(CurrentSelectedBodyNum(), Vector2.zero, Quaternion.identity) as BodyStats;
+        var temp = Instantiate(CurrentSelectedBodyNum(), Vector2.zero, Quaternion.identity);
 
         temp.gameObject.transform.SetParent(transform);
         if (temp.ismultiple == isMultiple.normal)

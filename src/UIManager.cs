@@ -506,7 +506,7 @@ public class UIManager : MonoBehaviour {
     {
         // The integer Range excludes its upper bound, so this grants 800 to 999 coins.
         int AddCoin = 800 + UnityEngine.Random.Range(0, 200);
-        GameManager.Gold = (int)GameManager.Gold + AddCoin;
+        GameManager.Gold = GameManager.Gold + AddCoin;
         SpawnCoinCallBack(AddCoin, lev);
         // Starts the ad cooldown that DeadOn counts down.
         GameManager.CurrentADSCount = 4;
@@ -536,7 +536,7 @@ public class UIManager : MonoBehaviour {
                 break;
         }
 
-        GameManager.Gold = (int)GameManager.Gold + AddCoin;
+        GameManager.Gold = GameManager.Gold + AddCoin;
         SpawnCoinCallBack(AddCoin, level);
         SoundManager.Instance.SFX_UI_CoinCallback();
         CoinFadeText.Instance.FadeCoin(AddCoin);
