@@ -134,7 +134,6 @@ public class ADSManager : MonoBehaviour {
     /// Video
     void VideoAvailabilityChangedEvent(bool available)
     {
-        bool test = available;
     }
 
     void VideoStartEvent()
@@ -150,11 +149,8 @@ public class ADSManager : MonoBehaviour {
 
     public void RequestInterstitial()
     {
-        string adUnitId;
-        adUnitId = admobAndroid;
-
         // Create an interstitial.
-        interstitial = new InterstitialAd(adUnitId);
+        interstitial = new InterstitialAd(admobAndroid);
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder().Build();
         // Load the interstitial with the request.

@@ -80,15 +80,12 @@ public class CameraStats : MonoBehaviour
 
             Vector3 playerPos = mainCam.WorldToViewportPoint(playerObj.transform.position);
 
-            Vector2 WorldObject_ScreenPosition = new Vector2((playerPos.x * CanvasRect.sizeDelta.x) - (CanvasRect.sizeDelta.x * 0.35f),
-                        (playerPos.y * CanvasRect.sizeDelta.y) - (CanvasRect.sizeDelta.y * 0.5f));
-            Vector2 WorldObject_ScreenPosition1 = new Vector2((playerPos.x * CanvasRect.sizeDelta.x) - (CanvasRect.sizeDelta.x * 0.5f),
+            Vector2 WorldObject_ScreenPosition = new Vector2((playerPos.x * CanvasRect.sizeDelta.x) - (CanvasRect.sizeDelta.x * 0.5f),
                         (playerPos.y * CanvasRect.sizeDelta.y) - (CanvasRect.sizeDelta.y * 0.46f));
 
-            rotImgBG.rectTransform.anchoredPosition3D = Vector2.Lerp(rotImgBG.rectTransform.anchoredPosition, WorldObject_ScreenPosition1, Time.deltaTime * FollowIndex);
+            rotImgBG.rectTransform.anchoredPosition3D = Vector2.Lerp(rotImgBG.rectTransform.anchoredPosition, WorldObject_ScreenPosition, Time.deltaTime * FollowIndex);
 
             SetProcess(PlayerController.missionIndex);
-            bool returnYes = playerObj.transform.position.y > MinYIndex ? true : false;
 
             if (GameManager.gameStarted)
             {
@@ -144,10 +141,9 @@ public class CameraStats : MonoBehaviour
 
     public void SetProcess(int count)
     {
-        float m = 1f;
-        float mCurrnet = (m / PlayerController.Instance.countIndex);
+        float fillPerStep = 1f / PlayerController.Instance.countIndex;
 
-        rotProcessImg.fillAmount = mCurrnet * (count - 1);
+        rotProcessImg.fillAmount = fillPerStep * (count - 1);
     }
 
     public void AddComboText(int index,string comboname)

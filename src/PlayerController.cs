@@ -306,14 +306,12 @@ public class PlayerController : MonoBehaviour
                         // MaxRot and the rest to MinRot.
                         if (isUnder0)
                         {
-                            float g = MaxRot;
-                            myRig.angularVelocity = g;
+                            myRig.angularVelocity = MaxRot;
                         }
 
                         else
                         {
-                            float g = MinRot;
-                            myRig.angularVelocity = g;
+                            myRig.angularVelocity = MinRot;
                         }
                     }
                 }
