@@ -18,7 +18,7 @@ public class ADSManager : MonoBehaviour {
     private string uniqueUserId = "JUMP360";
 
     bool SuccessRespawn, SuccessCoin;
-    static ADSManager SQLiteInstance
+    static ADSManager CurrentInstance
     {
         get
         {

@@ -11,7 +11,7 @@ public class AnimationPanel : MonoBehaviour
     public bool IsIn = false;
     public GameObject loadingPanel;
 
-    public void PlayAnimation(bool tru)
+    public void PlayAnimation(bool isIn)
     {
         // The Animator is fetched lazily, so this can be called before Start.
         if(ani == null)
@@ -19,9 +19,9 @@ public class AnimationPanel : MonoBehaviour
             ani = GetComponent<Animator>();
         }
 
-        IsIn = tru;
+        IsIn = isIn;
 
-        string type = tru ? In : Out;
+        string type = isIn ? In : Out;
 
         // The state name is played on the default layer from its start; an empty In or Out names
         // no state.
@@ -41,10 +41,10 @@ public class AnimationPanel : MonoBehaviour
 
     IEnumerator loadGameScene(string sceneName)
     {
-        AsyncOperation acync = SceneManager.LoadSceneAsync(sceneName);
+        AsyncOperation async = SceneManager.LoadSceneAsync(sceneName);
         // The loading panel is shown through UIManager, not the loadingPanel field.
         UIManager.Instance.loadingPanel.gameObject.SetActive(true);
-        while(!acync.isDone){
+        while(!async.isDone){
             yield return null;
         }
     }

@@ -101,9 +101,9 @@ public class FeverText : MonoBehaviour {
         }
     }
 
-    Color returnColor(bool yes)
+    Color returnColor(bool isSexyFlip)
     {
-        if (yes)
+        if (isSexyFlip)
         {
             return RanColor[UnityEngine.Random.Range(0, RanColor.Length)];
         }

@@ -89,10 +89,10 @@ public class GachaController : MonoBehaviour
     /// </summary>
     IEnumerator loadGameScene()
     {
-        AsyncOperation acync = SceneManager.LoadSceneAsync("Game");
+        AsyncOperation async = SceneManager.LoadSceneAsync("Game");
         LoadingPanel.gameObject.SetActive(true);
 
-        while (!acync.isDone)
+        while (!async.isDone)
         {
             yield return null;
         }
@@ -117,11 +117,11 @@ public class GachaController : MonoBehaviour
     {
         // The upper bound is exclusive, so indices run from 1 to Length - 1; index 0 is never
         // drawn. With 5 objects the result is 1 to 4.
-        int val = Random.Range(1, gachaObjects.Length);
-        GameManager.ChrIndex = val;
+        int drawnIndex = Random.Range(1, gachaObjects.Length);
+        GameManager.ChrIndex = drawnIndex;
         // Marks the drawn character as owned; drawing one already owned changes nothing further.
-        GameManager.CharacterArray[val] = true;
-        return gachaObjects[val];
+        GameManager.CharacterArray[drawnIndex] = true;
+        return gachaObjects[drawnIndex];
     }
     /// <summary>
     /// Any type other than the three listed gives the default Color, which is fully transparent

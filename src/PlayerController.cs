@@ -32,7 +32,7 @@ public class PlayerController : MonoBehaviour
     public float MinRot, MaxRot;
     public float FlipRotPow;
     public float releaseHandPow;
-    bool isUnder0;
+    bool isOver0;
 	
     [Header("Skin Body")]
     public BodyStats currentBody;
@@ -302,9 +302,9 @@ public class PlayerController : MonoBehaviour
 
                     else
                     {
-                        // isUnder0 is true for positive spin, so positive spin is clamped to
+                        // isOver0 is true for positive spin, so positive spin is clamped to
                         // MaxRot and the rest to MinRot.
-                        if (isUnder0)
+                        if (isOver0)
                         {
                             myRig.angularVelocity = MaxRot;
                         }
@@ -355,7 +355,7 @@ public class PlayerController : MonoBehaviour
                 }
 
                 // Read by the touch loop to pick which clamp limit applies.
-                isUnder0 = myRig.angularVelocity > 0 ? true : false;
+                isOver0 = myRig.angularVelocity > 0 ? true : false;
 
                 if (IsAlive)
                 {
@@ -513,11 +513,11 @@ public class PlayerController : MonoBehaviour
         UIManager.Instance.feverText.gameObject.SetActive(false);
     }
 
-    public void TurnOnOffColliders(bool tru)
+    public void TurnOnOffColliders(bool isOn)
     {
         for (int i = 0; i < checkBoxes.Length; i++)
         {
-            checkBoxes[i].gameObject.SetActive(tru);
+            checkBoxes[i].gameObject.SetActive(isOn);
         }
     }
 

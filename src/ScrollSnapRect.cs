@@ -128,7 +128,7 @@ public class ScrollSnapRect : MonoBehaviour
                         HeroNameText.text = "????";
                         // Unbought heroes hide their name; legendary ones still show their perk in
                         // green.
-                        HeroTypeText.text = currentSelectedHero.myLegendIndex != 0 ? legendCallback(currentSelectedHero.myLegendIndex) : "?????";
+                        HeroTypeText.text = currentSelectedHero.myLegendIndex != 0 ? legendPerkText(currentSelectedHero.myLegendIndex) : "?????";
                         HeroTypeText.color = currentSelectedHero.myLegendIndex != 0 ? Color.green : Color.white;
 
                         if (currentSelectedHero.isLegendary == true)
@@ -150,7 +150,7 @@ public class ScrollSnapRect : MonoBehaviour
                         BuyLegendaryButton.gameObject.SetActive(false);
                     }
 
-                    LegendaryText.text = currentSelectedHero.myLegendIndex != 0 && currentSelectedHero.isBought ? legendCallback(currentSelectedHero.myLegendIndex) : string.Empty;
+                    LegendaryText.text = currentSelectedHero.myLegendIndex != 0 && currentSelectedHero.isBought ? legendPerkText(currentSelectedHero.myLegendIndex) : string.Empty;
                 }
 
                 else
@@ -226,36 +226,36 @@ public class ScrollSnapRect : MonoBehaviour
     /// <summary>
     /// Perk text per legend index; 0 and unknown indices give an empty string.
     /// </summary>
-    string legendCallback(int index)
+    string legendPerkText(int index)
     {
-        string Text = string.Empty;
+        string perkText = string.Empty;
 
         if (index == 0)
         {
-            Text = string.Empty;
+            perkText = string.Empty;
         }
 
         else if (index == 1)
         {
-            Text = "More Bonus Coin";
+            perkText = "More Bonus Coin";
         }
 
         else if (index == 2)
         {
-            Text = "More Easy Landing";
+            perkText = "More Easy Landing";
         }
 
         else if (index == 3)
         {
-            Text = "More Easy Mission";
+            perkText = "More Easy Mission";
         }
 
         else if(index == 4)
         {
-            Text = "More Bounce Power";
+            perkText = "More Bounce Power";
         }
 
-        return Text;
+        return perkText;
     }
 
 

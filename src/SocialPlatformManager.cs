@@ -84,7 +84,7 @@ public class SocialPlatformManager : MonoBehaviour
     public void CheckCharacterAchivement()
     {
         //업적 체크
-        int count = CountCallBack();
+        int count = CountOwnedCharacters();
         if (count>=2)
         {
             ReportAchievementProgress("CgkIityt-dkHEAIQBw", 100d);
@@ -111,17 +111,17 @@ public class SocialPlatformManager : MonoBehaviour
         }
     }
 
-    int CountCallBack()
+    int CountOwnedCharacters()
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < GameManager.CharacterArray.Length; i++)
         {
             if (GameManager.CharacterArray[i] == true)
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     public void CheckScoreAchivement()

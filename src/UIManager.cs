@@ -338,7 +338,7 @@ public class UIManager : MonoBehaviour {
         GameManager.canRespawn = false;
     }
 
-    public void ShowPausePanel(bool tru)
+    public void ShowPausePanel(bool show)
     {
         SoundManager.Instance.SFX_UI_Button();
 
@@ -346,11 +346,11 @@ public class UIManager : MonoBehaviour {
         // pause cannot resume the game under the tutorial.
         if (!FirstVisitTutorialIsOn)
         {
-            Time.timeScale = tru ? 0 : 1;
-            PausePanel.gameObject.SetActive(tru);
-            PausePanelIsOn = tru;
+            Time.timeScale = show ? 0 : 1;
+            PausePanel.gameObject.SetActive(show);
+            PausePanelIsOn = show;
             // The coin display is hidden while an overlay is open and shown again when it closes.
-            SetCoinText(!tru);   
+            SetCoinText(!show);   
         }
     }
 
@@ -372,16 +372,16 @@ public class UIManager : MonoBehaviour {
         UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Gacha");
     }
 
-    public void ShowChrSelection(bool tru)
+    public void ShowChrSelection(bool show)
     {
         SoundManager.Instance.SFX_UI_Button();
-        chrSelectionPanel.SetActive(tru);
+        chrSelectionPanel.SetActive(show);
     }
 
-    public void ShowInappPanel(bool tru)
+    public void ShowInappPanel(bool show)
     {
         SoundManager.Instance.SFX_UI_Button();
-        a_InappPanel.PlayAnimation(tru);
+        a_InappPanel.PlayAnimation(show);
     }
 
     public void GetFreeCoin()
@@ -390,10 +390,10 @@ public class UIManager : MonoBehaviour {
         ADSManager.Instance.ShowRewardVideo(false);
     }
 
-    public void ShowTutorialPanel(bool tru)
+    public void ShowTutorialPanel(bool show)
     {
         SoundManager.Instance.SFX_UI_Button();
-        TutorialPanel.gameObject.SetActive(tru);
+        TutorialPanel.gameObject.SetActive(show);
     }
 
     public void GoFB()
@@ -419,11 +419,11 @@ public class UIManager : MonoBehaviour {
         SocialPlatformManager.Instance.ShowAchivements();
     }
 
-    public void ShowCredit(bool tru)
+    public void ShowCredit(bool show)
     {
         SoundManager.Instance.SFX_UI_Button();
-        CreditPanel.gameObject.SetActive(tru);
-        SetCoinText(!tru);
+        CreditPanel.gameObject.SetActive(show);
+        SetCoinText(!show);
     }
 
     IEnumerator checkStamp(int maxRot, int rotation, bool isSuccess, bool isSexyFlip)
@@ -696,30 +696,30 @@ public class UIManager : MonoBehaviour {
 
 
 
-    public void FirstVisitTutorial(bool tru)
+    public void FirstVisitTutorial(bool show)
     {
-        Time.timeScale = tru ? 0 : 1;
-        FirstVisitTutorialPanel.gameObject.SetActive(tru);
-        FirstVisitTutorialIsOn = tru;
-        SetCoinText(!tru);
+        Time.timeScale = show ? 0 : 1;
+        FirstVisitTutorialPanel.gameObject.SetActive(show);
+        FirstVisitTutorialIsOn = show;
+        SetCoinText(!show);
         // Closing the tutorial clears FirstVisit both in ObscuredPrefs and in GameManager.
-        if (!tru)
+        if (!show)
         {
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool("FirstVisit", false);
             GameManager.FirstVisit = false;
         }
     }
 
-    public void ShowQuitPanel(bool tru)
+    public void ShowQuitPanel(bool show)
     {
 
         // Blocked while the pause panel or tutorial holds timeScale, so closing the quit panel
         // cannot unpause under them.
         if (!PausePanelIsOn && !FirstVisitTutorialIsOn)
         {
-            Time.timeScale = tru ? 0 : 1;
-            QuitPanel.gameObject.SetActive(tru);
-            SetCoinText(!tru); 
+            Time.timeScale = show ? 0 : 1;
+            QuitPanel.gameObject.SetActive(show);
+            SetCoinText(!show); 
         }
         else { return; }
 
@@ -737,10 +737,10 @@ public class UIManager : MonoBehaviour {
         SoundManager.Instance.SFX_UI_Button();
     }
 
-    public void SetCoinText(bool tru)
+    public void SetCoinText(bool show)
     {
-        CoinText.gameObject.SetActive(tru);
-        CoinImage.gameObject.SetActive(tru);
+        CoinText.gameObject.SetActive(show);
+        CoinImage.gameObject.SetActive(show);
     }
 
 }
