@@ -31,7 +31,7 @@ public class GachaStartShaking : MonoBehaviour
                 // Each frame jumps to a random point within 70 units of (0, 160); the value counts
                 // down in seconds, so 2.5 gives about 2.5 s of shaking.
                 PipePos.anchoredPosition = AnchorPos + (Random.insideUnitCircle * 70);
-                shakeIndex -= Time.deltaTime * 1.0f;
+                shakeIndex -= Time.deltaTime;
             }
             else
             {

@@ -399,7 +399,7 @@ public class UIManager : MonoBehaviour {
     public void GoFB()
     {
         SoundManager.Instance.SFX_UI_Button();
-        Application.OpenURL("https://www.facebook.com/taltatix/");
+        Application.OpenURL(SocialPlatformManager.FBLink);
     }
     public void GoRating()
     {
